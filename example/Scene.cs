@@ -22,10 +22,11 @@ public static class Scene
 	public static void Load ()
 	{
 		var console = Console.Out;
-		Console.SetOut (TextWriter.Null);
+		Console.SetOut (TextWriter.Null); // the scene's hidden objects are no news
 		Engine.Clear ();
-		Make ("camera").tag = "UICamera";
-		GameObject.FindGameObjectWithTag ("UICamera").AddComponent<Camera> ();
+		var camera = Make ("camera");
+		camera.tag = "UICamera";
+		camera.AddComponent<Camera> ();
 
 		var sound = Make ("sound");
 		sound.AddComponent<AudioSource> ();
