@@ -49,8 +49,11 @@ namespace UnityEngine
 			c.transform.localScale = g.transform.localScale;
 			map [g] = c;
 			map [g.transform] = c.transform;
-			foreach (var k in g.components)
-				c.components.Add ((Component) (map [k] = (Component) k.MemberwiseClone ()));
+			foreach (var k in g.components) {
+				var copy = (Component) k.MemberwiseClone ();
+				map [k] = copy;
+				c.components.Add (copy);
+			}
 			foreach (var child in g.transform.children)
 				Clone (child.gameObject, c.transform, map);
 			return c;
