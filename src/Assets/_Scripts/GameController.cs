@@ -18,7 +18,7 @@ public class GameController : MonoBehaviour {
 	
 	bool isChangingState;
 	float timeToChangeState = 3;
-	float currentTimeToChangState;
+	float currentTimeToChangeState;
 	
 	public float delayClick = 0.5f;
 	
@@ -68,10 +68,10 @@ public class GameController : MonoBehaviour {
 	{
 		if(isChangingState)
 		{
-			currentTimeToChangState += Time.deltaTime;
-			if(currentTimeToChangState > timeToChangeState)
+			currentTimeToChangeState += Time.deltaTime;
+			if(currentTimeToChangeState > timeToChangeState)
 			{
-				currentTimeToChangState = 0;
+				currentTimeToChangeState = 0;
 				currentState = newState;
 				isChangingState = false;
 			}
