@@ -146,11 +146,11 @@ public class GameController : MonoBehaviour {
 		}
 	}
 
-	public static void PlayAnimator(GameObject gameObjectToAcess, string parameter, bool playAnimatorFromChild)
+	public static void PlayAnimator(GameObject gameObjectToAccess, string parameter, bool playAnimatorFromChild)
 	{
 		if(!playAnimatorFromChild)
-			gameObjectToAcess.GetComponent<Animator>().SetTrigger(parameter);
-		else gameObjectToAcess.GetComponentInChildren<Animator>().SetTrigger(parameter);
+			gameObjectToAccess.GetComponent<Animator>().SetTrigger(parameter);
+		else gameObjectToAccess.GetComponentInChildren<Animator>().SetTrigger(parameter);
 	}
 
 
@@ -282,12 +282,12 @@ public class GameController : MonoBehaviour {
 		instance.isChangingState = true;
 	}
 	
-	public IEnumerator ToggleGameObjects(GameObject gameObjectToAcess, bool value, float delay)
+	public IEnumerator ToggleGameObjects(GameObject gameObjectToAccess, bool value, float delay)
 	{
 		yield return new WaitForSeconds(delay);
-		if(gameObjectToAcess != null)
+		if(gameObjectToAccess != null)
 		{
-			gameObjectToAcess.SetActive(value);
+			gameObjectToAccess.SetActive(value);
 		}
 	}
 }
